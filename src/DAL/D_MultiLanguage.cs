@@ -1,0 +1,205 @@
+using System;
+using System.Linq;
+using System.Data.SqlClient;
+using System.Data;
+using System.Xml;
+using System.IO;
+
+namespace UserAuthority.DAL
+{
+    /// <summary>
+    /// Exports the form-word mapping and the multilingual word bank from the AMMWS_Language
+    /// database to XML files.
+    /// </summary>
+    public class D_MultiLanguage
+    {
+        private DataTable _GetMappingDt()
+        {
+            DataTable dt = null;
+            string sql = @"
+ select * from AMMWS_Language.dbo.t_SYS_FormWordMapping
+";
+            dbHelper.DB db = new dbHelper.DB();
+            dt = db.ExecuteDataTable(sql);
+            return dt;
+        }
+
+        private DataTable _GetWordBankDt()
+        {
+            DataTable dt = null;
+            string sql = @"
+ select * from AMMWS_Language.dbo.t_SYS_MultiLanguageWords
+";
+            dbHelper.DB db = new dbHelper.DB();
+            dt = db.ExecuteDataTable(sql);
+            return dt;
+        }
+
+        /// <summary>
+        /// 保存XML文件
+        /// </summary>
+        /// <param name="path1">映射文件</param>
+        /// <param name="path2">字库文件</param>
+        public void SaveXmlFile(string path1, string path2)
+        {
+            // Both tables are fully read before either file is written.
+            SaveDtToXmlControl(_GetMappingDt(), _GetWordBankDt(), path1, path2);
+        }
+
+        /// <summary>
+        /// 保存Dt到XML(空间名_控件名)
+        /// </summary>
+        /// <param name="pDtMapping"></param>
+        /// <param name="pDtWordBank"></param>
+        /// <param name="path1"></param>
+        /// <param name="path2"></param>
+        public void SaveDtToXmlControl(DataTable pDtMapping, DataTable pDtWordBank, string path1, string path2)
+        {
+            try
+            {
+
+                // When either table is null neither file is touched, so the old files stay in
+                // place.
+                if (pDtMapping == null || pDtWordBank == null)
+                    return;
+
+                //保存映射XML文件
+                string filePath = path1;
+                //存在则删除
+                if (File.Exists(filePath))
+                {
+                    // The old file is deleted before the new document is built. If building or
+                    // saving fails, the mapping file is gone.
+                    File.Delete(filePath);
+                }
+
+                string directoryName = Path.GetDirectoryName(filePath);
+
+                // When path1 has no directory part, GetDirectoryName returns an empty string and
+                // Directory.CreateDirectory throws.
+                if (!Directory.Exists(directoryName))
+                {
+                    Directory.CreateDirectory(directoryName);
+                }
+                if (Directory.Exists(directoryName))
+                {
+                    XmlDocument xmlDoc = new XmlDocument();
+                    //加入XML的声明段落,<?xml version="1.0" encoding="utf-8"?>
+                    XmlNode node = xmlDoc.CreateXmlDeclaration("1.0", "utf-8", "");
+                    xmlDoc.AppendChild(node);
+
+                    //加入一个根元素
+                    XmlNode root = xmlDoc.CreateElement("MultiLanguageFormWordMapping");
+                    xmlDoc.AppendChild(root);
+
+                    String _FormName = "";
+
+                    // Produces one WeighingType element per weighing type, with Form elements
+                    // sorted by name, each holding its ControlName-to-WordCode Mapping entries.
+                    var data = from r in pDtMapping.AsEnumerable()
+                               group r by r.Field<string>("WeighingType") into m
+                               select m;
+
+                    data.ToList().ForEach(q =>
+                    {
+                        XmlNode weighingTypeNode = xmlDoc.CreateNode(XmlNodeType.Element, "WeighingType", null);
+                        ((XmlElement)weighingTypeNode).SetAttribute("Type", q.First().Field<string>("WeighingType"));
+
+                        var forms = from r in q.AsEnumerable()
+                                    group r by r.Field<string>("FormName") into m
+                                    orderby m.First().Field<string>("FormName")
+                                    select m;
+                        forms.ToList().ForEach(q1 =>
+                        {
+                            _FormName = q1.First().Field<string>("FormName");
+
+                            XmlNode formNode = xmlDoc.CreateNode(XmlNodeType.Element, "Form", null);
+                            ((XmlElement)formNode).SetAttribute("Name", _FormName);
+
+                            q1.ToList().ForEach(qq =>
+                            {
+                                //加入一个节点元素
+                                XmlNode mappingNode = xmlDoc.CreateNode(XmlNodeType.Element, "Mapping", null);
+                                ((XmlElement)mappingNode).SetAttribute("ControlName", qq.Field<string>("ControlName"));
+                                ((XmlElement)mappingNode).SetAttribute("WordCode", qq.Field<string>("WordCode"));
+                                formNode.AppendChild(mappingNode);
+                            });
+
+                            weighingTypeNode.AppendChild(formNode);
+
+                        });
+
+
+                        root.AppendChild(weighingTypeNode);
+                    });
+
+                    xmlDoc.Save(filePath);
+                }
+
+
+                //保存字库XML文件
+                filePath = path2;
+                //存在则删除
+                if (File.Exists(filePath))
+                {
+                    // This step is independent of the mapping file, so a failure from here on
+                    // leaves the new mapping file written but the word-bank file deleted.
+                    File.Delete(filePath);
+                }
+
+                directoryName = Path.GetDirectoryName(filePath);
+
+                if (!Directory.Exists(directoryName))
+                {
+                    Directory.CreateDirectory(directoryName);
+                }
+                if (Directory.Exists(directoryName))
+                {
+                    XmlDocument xmlDoc = new XmlDocument();
+                    //加入XML的声明段落,<?xml version="1.0" encoding="utf-8"?>
+                    XmlNode node = xmlDoc.CreateXmlDeclaration("1.0", "utf-8", "");
+                    xmlDoc.AppendChild(node);
+
+                    //加入一个根元素
+                    XmlNode root = xmlDoc.CreateElement("MultiLanguageWordBank");
+                    xmlDoc.AppendChild(root);
+
+                    String _WordCode = "";
+
+                    // Rows are sorted by WordCode before grouping, and each group becomes one
+                    // WordCode element holding one Language element per row. The ToString call
+                    // after Field<string> throws if a WordCode is null.
+                    var data = from r in pDtWordBank.AsEnumerable().OrderBy(r => r.Field<string>("WordCode"))
+                               group r by r.Field<string>("WordCode") into m
+                               select m;
+
+                    data.ToList().ForEach(q =>
+                    {
+                        _WordCode = q.First().Field<string>("WordCode").ToString();
+
+                        XmlNode formNode = xmlDoc.CreateNode(XmlNodeType.Element, "WordCode", null);
+                        ((XmlElement)formNode).SetAttribute("Code", _WordCode);
+
+                        q.ToList().ForEach(qq =>
+                            {
+                                //加入一个节点元素
+                                XmlNode mappingNode = xmlDoc.CreateNode(XmlNodeType.Element, "Language", null);
+                                ((XmlElement)mappingNode).SetAttribute("LanguageCode", qq.Field<string>("LanguageCode"));
+                                ((XmlElement)mappingNode).SetAttribute("LanguageText", qq.Field<string>("LanguageText"));
+                                formNode.AppendChild(mappingNode);
+                            });
+
+                        root.AppendChild(formNode);
+
+                    });
+
+                    xmlDoc.Save(filePath);
+                }
+            }
+            catch
+            {
+                throw;
+            }
+        }
+    }
+}
