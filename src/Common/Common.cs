@@ -350,7 +350,7 @@ namespace UserAuthority.Common
     {
         public static Menu mRootWPF
         {
-            get { return Mtd._mRootWPF; }
+            get { return (Menu)Mtd._mRootWPF; }
             set { Mtd._mRootWPF = value; }
         }
 
@@ -362,7 +362,7 @@ namespace UserAuthority.Common
         private static String _PasswordEncrypt = string.Empty;
         private static String _UserGroupNo = String.Empty;
         private static Nullable<DateTime> _LoginTime = null;
-        private static Menu _mRootWPF = null;
+        private static object _mRootWPF = null;
 
         /// <summary>
         ///User code

@@ -228,6 +228,7 @@ namespace UserAuthority.DAL
                 pDtMenu.Columns.Add("IsDefaultEnable");
                 pDtMenu.Columns.Add("IsValid");
                 pDtMenu.Columns.Add("Type");
+                pDtMenu.Columns.Add("WordCode");
 
                 // A ParentMenuNo of "0" marks a top-level menu. Sort codes add two digits per
                 // level. For example, M21 is the parent of M2102, and M2102 is the parent of
@@ -294,12 +295,12 @@ namespace UserAuthority.DAL
             {
                 pDtAuth = new DataTable();
                 pDtAuth.Columns.Add("AuthNo");
-                pDtAuth.Columns.Add("DefaultText");
-                pDtAuth.Columns.Add("WordCode");
+                pDtAuth.Columns.Add("Notes");
+                pDtAuth.Columns.Add("AuthType");
 
-                pDtAuth.Rows.Add(new object[] { "A", "新增", "" });
-                pDtAuth.Rows.Add(new object[] { "D", "删除", "" });
-                pDtAuth.Rows.Add(new object[] { "M", "编辑", "" });
+                pDtAuth.Rows.Add(new object[] { "A", "新增", "0" });
+                pDtAuth.Rows.Add(new object[] { "D", "删除", "0" });
+                pDtAuth.Rows.Add(new object[] { "M", "编辑", "0" });
             }
             catch
             {
@@ -320,6 +321,7 @@ namespace UserAuthority.DAL
                 pDtMenuAuth.Columns.Add("AuthNo");
                 pDtMenuAuth.Columns.Add("AuthType");
                 pDtMenuAuth.Columns.Add("ParentAuthNo");
+                pDtMenuAuth.Columns.Add("AllRoleDefaultHave");
 
                 // ParentAuthNo chains each menu's rights, with "0" as the root. For M007 the chain
                 // is A, then D under A, then M under D.

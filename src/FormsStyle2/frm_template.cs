@@ -55,6 +55,8 @@ namespace UserAuthority.FormsStyle2
         public DataTable dtLang = new DataTable();
         private void AfterLoad(object sender, EventArgs e)
         {
+            fromInitialize();
+            SetFormSize();
             SetLanguage();
         }
 
