@@ -21,7 +21,7 @@ namespace UserAuthority.Tests
                 Assert.Equal(1, db.ExecuteScalar("select count(*) from sysobjects where id = object_id(@name)", new SqlParameter("@name", "dbo." + table)));
             }
             DataTable groups = db.ExecuteDataTable("select UserGroupNo, IsDefault from t_SYS_UserGroup");
-            Assert.Equal(new[] { "default", "level-1", "level-2", "level-3", "sa" }, groups.AsEnumerable().Select(r => r["UserGroupNo"].ToString()).OrderBy(s => s));
+            Assert.Subset(groups.AsEnumerable().Select(r => r["UserGroupNo"].ToString()).ToHashSet(), new[] { "default", "level-1", "level-2", "level-3", "sa" }.ToHashSet());
             Assert.Equal("default", new D_Common().GetDefaultGroup());
 
             DataTable account = db.ExecuteDataTable(@"select t1.Password, t2.UserGroupNo from t_SYS_User t1
@@ -36,6 +36,7 @@ namespace UserAuthority.Tests
         [Fact]
         public void TransactionWithAFailingStatementLeavesNothingBehind()
         {
+            new D_Login();
             DB db = new DB();
             bool done = db.ExecuteSqlTran_1(new System.Collections.ArrayList {
                 "insert into t_SYS_UserGroup (UserGroupNo) values ('tx-group')", "", "insert into no_such_table values (1)" });

@@ -63,6 +63,7 @@ namespace UserAuthority.Tests
         {
             HashSet<Form> seen = new HashSet<Form>(Application.OpenForms.Cast<Form>());
             List<string> texts = new List<string>();
+            List<Form> dialogs = new List<Form>();
             using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 20 })
             {
                 timer.Tick += delegate
@@ -80,6 +81,7 @@ namespace UserAuthority.Tests
                         }
                         else if (onDialog != null)
                         {
+                            dialogs.Add(form);
                             form.BeginInvoke(new Action(() => onDialog(form)));
                         }
                     }
@@ -87,6 +89,8 @@ namespace UserAuthority.Tests
                 timer.Start();
                 action();
             }
+            // Disposed here, since Mono can't finalize an undisposed dialog when the tests end.
+            dialogs.ForEach(d => d.Dispose());
             return texts;
         }
 

@@ -321,7 +321,8 @@ namespace UserAuthority.DAL
                 pDtMenuAuth.Columns.Add("AuthNo");
                 pDtMenuAuth.Columns.Add("AuthType");
                 pDtMenuAuth.Columns.Add("ParentAuthNo");
-                pDtMenuAuth.Columns.Add("AllRoleDefaultHave");
+                // -1: by default no seeded group receives these rows (see the constructor)
+                pDtMenuAuth.Columns.Add("AllRoleDefaultHave").DefaultValue = "-1";
 
                 // ParentAuthNo chains each menu's rights, with "0" as the root. For M007 the chain
                 // is A, then D under A, then M under D.

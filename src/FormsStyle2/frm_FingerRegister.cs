@@ -117,6 +117,8 @@ namespace UserAuthority.FormsStyle2
                 Graphics g = pictureBox1.CreateGraphics();
                 int bmpDC = g.GetHdc().ToInt32();
                 axZKFPEngX1.PrintImageAt(bmpDC, 0, 0, axZKFPEngX1.ImageWidth, axZKFPEngX1.ImageHeight);
+                g.ReleaseHdc();
+                g.Dispose();
 
             }
             catch (Exception exp)
