@@ -364,8 +364,11 @@ namespace UserAuthority.FormsStyle2
             try
             {
                 // Messages 0x70 and 5 rewrite this form's section of the settings file each time
-                // they arrive. A failed write is swallowed, so base.WndProc below still runs.
-                if (m.Msg == 0x70 || m.Msg == 5)
+                // they arrive, and so does 0x47 (WM_WINDOWPOSCHANGED, which Mono sends instead of
+                // WM_SIZE) once the form is created, so that the size it opens with before
+                // SetFormSize is not stored. A failed write is swallowed, so base.WndProc below
+                // still runs.
+                if (m.Msg == 0x70 || m.Msg == 5 || (m.Msg == 0x47 && Created))
                 {
                     string FromName = this.Name;
                     if (FromName != "FrmTemp")
