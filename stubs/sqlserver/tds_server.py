@@ -182,8 +182,10 @@ class Session:
             nodes, _ = parse_block(tokenize(sql), 0, False)
             for node in nodes:
                 self.run_node(node, params or {}, results)
-        except sqlite3.Error as e:
-            raise SqlError(str(e))
+        except SqlError:
+            raise
+        except Exception as e:  # sqlite3 errors, and T-SQL this server can't read
+            raise SqlError('%s: %s' % (type(e).__name__, e))
         return results
 
     def run_node(self, node, params, results):
