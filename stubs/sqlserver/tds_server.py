@@ -11,7 +11,6 @@ sent on SQLite files, one file per database name in a data folder. A database na
 import datetime
 import os
 import re
-import socket
 import socketserver
 import sqlite3
 import struct
@@ -48,9 +47,6 @@ class Tok:
     @property
     def low(self):
         return self.text.lower() if self.kind == 'id' else None
-
-    def __repr__(self):
-        return self.text
 
 
 class SqlError(Exception):
@@ -215,7 +211,7 @@ class Session:
             self.conn.execute('DELETE FROM %s' % table)
             if self.conn.execute("SELECT 1 FROM sqlite_master WHERE name='sqlite_sequence'").fetchone():
                 self.conn.execute('DELETE FROM sqlite_sequence WHERE name=?', (ident(toks[-1]),))
-        elif first == 'begin' or (first == 'commit' or first == 'rollback'):
+        elif first in ('begin', 'commit', 'rollback'):
             {'begin': self.begin, 'commit': self.commit, 'rollback': self.rollback}[first]()
         else:
             cur = self.conn.execute(self.translate(toks), params)
@@ -407,7 +403,6 @@ def _parse_datetime(b):
 
 
 sqlite3.register_converter('datetime', _parse_datetime)
-sqlite3.register_converter('smalldatetime', _parse_datetime)
 sqlite3.register_converter('bit', lambda b: b not in (b'0', b'', b'False', b'false'))
 
 # ---------------------------------------------------------------- TDS
@@ -449,8 +444,6 @@ def column_kind(values):
         return 'float'
     if vals and all(isinstance(v, datetime.datetime) for v in vals):
         return 'datetime'
-    if vals and all(isinstance(v, bytes) for v in vals):
-        return 'binary'
     return 'nvarchar'
 
 
@@ -477,8 +470,6 @@ def result_set(columns, rows):
             meta += b'\x6D\x08'
         elif kind == 'datetime':
             meta += b'\x6F\x08'
-        elif kind == 'binary':
-            meta += b'\xA5' + struct.pack('<H', 8000)
         else:
             meta += b'\xE7' + struct.pack('<H', 0xFFFF if long_text[c] else 8000) + COLLATION
         meta += b_varchar(name or '')
@@ -500,8 +491,6 @@ def result_set(columns, rows):
                     days = (v.date() - datetime.date(1900, 1, 1)).days
                     secs = v.hour * 3600 + v.minute * 60 + v.second + v.microsecond / 1e6
                     out += b'\x08' + struct.pack('<iI', days, int(round(secs * 300)))
-            elif kind == 'binary':
-                out += b'\xFF\xFF' if v is None else struct.pack('<H', len(v)) + v
             elif long_text[c]:
                 if v is None:
                     out += b'\xFF' * 8
@@ -553,7 +542,7 @@ class Reader:
     def param_value(self):
         """TYPE_INFO then the value of an RPC parameter."""
         t = self.u8()
-        if t in (0x26, 0x68, 0x6D, 0x6F, 0x6E, 0x24):
+        if t in (0x26, 0x68, 0x6D, 0x6F):
             self.u8()
             n = self.u8()
             if n == 0:
@@ -565,18 +554,13 @@ class Reader:
                 return raw[0] != 0
             if t == 0x6D:
                 return struct.unpack('<d' if n == 8 else '<f', raw)[0]
-            if t == 0x6F:
-                days, ticks = struct.unpack('<iI', raw) if n == 8 else struct.unpack('<HH', raw)
-                if n == 4:
-                    ticks *= 60 * 300
-                return datetime.datetime(1900, 1, 1) + datetime.timedelta(days=days, seconds=ticks / 300)
-            if t == 0x6E:
-                return int.from_bytes(raw, 'little', signed=True) / 10000
-            return raw
-        if t in (0xE7, 0xA7, 0xEF, 0xAF, 0xA5, 0xAD):
+            days, ticks = struct.unpack('<iI', raw) if n == 8 else struct.unpack('<HH', raw)
+            if n == 4:
+                ticks *= 60 * 300
+            return datetime.datetime(1900, 1, 1) + datetime.timedelta(days=days, seconds=ticks / 300)
+        if t in (0xE7, 0xA7, 0xEF, 0xAF):
             maxlen = self.u16()
-            if t not in (0xA5, 0xAD):
-                self.take(5)
+            self.take(5)
             if maxlen == 0xFFFF:
                 total = struct.unpack('<Q', self.take(8))[0]
                 if total == 0xFFFFFFFFFFFFFFFF:
@@ -594,9 +578,7 @@ class Reader:
                 raw = self.take(n)
             if t in (0xE7, 0xEF):
                 return bytes(raw).decode('utf-16-le')
-            if t in (0xA7, 0xAF):
-                return bytes(raw).decode('cp1252')
-            return bytes(raw)
+            return bytes(raw).decode('cp1252')
         raise SqlError('Parameter type 0x%02X is not supported by this server.' % t)
 
 
@@ -750,7 +732,6 @@ def main():
     DATA_DIR = sys.argv[2]
     os.makedirs(DATA_DIR, exist_ok=True)
     with Server(('127.0.0.1', int(sys.argv[1])), Handler) as server:
-        server.socket.setsockopt(socket.SOL_SOCKET, socket.SO_REUSEADDR, 1)
         server.serve_forever()
 
 
