@@ -29,21 +29,28 @@ namespace UserAuthority.Tests
             Insert(db, "t_SYS_FormWordMapping", "1", "frm_UserAUser", "lblUserName", "W9001");
             Insert(db, "t_SYS_FormWordMapping", "1", "frm_UserAUser", "btnOK", "W9002");
             Insert(db, "t_SYS_FormWordMapping", "1", "frm_UserAUser", "W0657", "W9003");
-            Insert(db, "t_SYS_MultiLanguageWords", "W9001", "en-US", "Account");
+            Insert(db, "t_SYS_FormWordMapping", "1", "frm_User", "tsmiUserAdd", "W9004");
+            Insert(db, "t_SYS_MultiLanguageWords", "W9001", "en-US", @"Your\r\naccount");
             Insert(db, "t_SYS_MultiLanguageWords", "W9001", "zh-CN", "账号");
             Insert(db, "t_SYS_MultiLanguageWords", "W9002", "en-US", "OK");
             Insert(db, "t_SYS_MultiLanguageWords", "W9002", "zh-CN", "确认");
             Insert(db, "t_SYS_MultiLanguageWords", "W9003", "en-US", "Please enter the account");
+            Insert(db, "t_SYS_MultiLanguageWords", "W9004", "en-US", "Add");
 
             new D_MultiLanguage().SaveXmlFile(Mtd.filePathMapping, Mtd.filePathWordBank);
             try
             {
                 Mtd.Language = "en-US";
                 frm_UserAUser frm = Ui.Open(new frm_UserAUser());
-                Assert.Equal("Account", Ui.Get<Label>(frm, "lblUserName").Text);
+                Assert.Equal("Your\r\naccount", Ui.Get<Label>(frm, "lblUserName").Text);
                 Assert.Equal("OK", Ui.Get<Button>(frm, "btnOK").Text);
                 Assert.Equal(new[] { "Please enter the account" }, Ui.Click(frm, "btnOK"));
                 frm.Close();
+                frm_User users = new frm_User();  // a context menu with a separator is translated too
+                Ui.Get<ContextMenuStrip>(users, "cmsUser").Items.Insert(0, new ToolStripSeparator());
+                Assert.Empty(Ui.Run(() => Ui.Open(users)));
+                Assert.Equal("Add", Ui.Get<ToolStripMenuItem>(users, "tsmiUserAdd").Text);
+                users.Close();
 
                 Mtd.Language = "zh-CN";
                 frm = Ui.Open(new frm_UserAUser());

@@ -35,6 +35,8 @@ namespace UserAuthority.Tests
         public void PasswordDialogRefusesAWrongPasswordAndAnUnknownAccount()
         {
             frm_LoginComboBox frm = Ui.Open(new frm_LoginComboBox("level-2"));
+            // More refusals than the connection pool holds: each must give its connection back.
+            for (int i = 0; i < 100; i++) Assert.Throws<System.Exception>(() => new B_Login().ChkLogin("level-2", "wrong", false, false, frm));
             Ui.Type(frm, "txtPassword", "wrong");
             Assert.Equal(new[] { "无效密码！" }, Ui.Click(frm, "btnOK"));
             Ui.Type(frm, "cboUserName", "nobody");

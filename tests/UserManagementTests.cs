@@ -59,6 +59,17 @@ namespace UserAuthority.Tests
             Assert.Equal("U-901", row["UserNo"]);
             Assert.Equal(Mtd.md5("secret"), row["Password"]);
 
+            // A right-click inside a selection of two rows acts on the clicked one.
+            grid.Rows.Cast<DataGridViewRow>().First(r => r.Cells["UserName"].Value.ToString() == "level-3").Selected = true;
+            DataGridViewRow clicked = grid.Rows.Cast<DataGridViewRow>().First(r => r.Selected && r.Cells["UserName"].Value.ToString() != Selected(grid));
+            typeof(DataGridView).GetMethod("OnCellMouseDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(grid, new object[] { new DataGridViewCellMouseEventArgs(0, clicked.Index, 1, 1, new MouseEventArgs(MouseButtons.Right, 1, 1, 1, 0)) });
+            string opened = null;
+            Ui.Run(() => Ui.Get<ToolStripMenuItem>(frm, "tsmiUserEdit").PerformClick(), dialog => { opened = Ui.Get<TextBox>(dialog, "txtUserName").Text; dialog.Close(); });
+            Assert.Equal(clicked.Cells["UserName"].Value.ToString(), opened);
+            grid.ClearSelection();
+            grid.Rows.Cast<DataGridViewRow>().First(r => r.Cells["UserName"].Value.ToString() == "clerk").Selected = true;
+
             Assert.Equal(new[] { "密码重设成功" }, Ui.Run(() => Ui.Get<ToolStripMenuItem>(frm, "tsmiUserResetPwd").PerformClick()));
             Assert.Equal(Mtd.md5("1234"), Account("clerk")["Password"]);
 
@@ -119,6 +130,10 @@ namespace UserAuthority.Tests
             int index = roles.IndexOf("level-2");
             grid.ClearSelection();
             grid.Rows[index].Selected = true;
+            // A double-click on the header (Mono's grid can't raise it for row -1) chooses nothing.
+            typeof(frm_UserGroupMapping_AddGroup).GetMethod("dgvGroup_CellDoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                .Invoke(frm, new object[] { grid, new DataGridViewCellEventArgs(0, -1) });
+            Assert.Null(chosen);
             typeof(DataGridView).GetMethod("OnCellDoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                 .Invoke(grid, new object[] { new DataGridViewCellEventArgs(0, index) });
             Assert.Equal("level-2", chosen);
@@ -129,6 +144,8 @@ namespace UserAuthority.Tests
         [Fact]
         public void FingerRegisterStoresATemplateAfterTheEnrolPressesAndReportsAnEnrolledFinger()
         {
+            int earlier = 0;
+            new B_User().AddUserFinger(new UserFingerModel { UserNo = "level-3", FingerTemplate = "earlier finger of level-3", Notes = "" }, ref earlier);
             frm_FingerRegister frm = Ui.Open(new frm_FingerRegister("level-3", "level-3"));
             Button register = Ui.Get<Button>(frm, "btnRegister");
             Ui.WaitFor(() => register.Enabled);
@@ -144,14 +161,17 @@ namespace UserAuthority.Tests
                 reader.PlaceFinger("finger of level-3");
             });
             Assert.Equal(new[] { "登记成功" }, shown);
-            DataTable fingers = new B_User().GetUserFingers("level-3");
-            Assert.Equal("finger of level-3", fingers.Rows[0]["FingerTemplate"]);
-            string fpid = fingers.Rows[0]["FingerFPID"].ToString();
+            DataRow finger = new B_User().GetUserFingers("level-3").AsEnumerable().Single(r => r["FingerTemplate"].ToString() == "finger of level-3");
+            string fpid = finger["FingerFPID"].ToString();
 
             register.PerformClick();
             shown = Ui.Run(() => { for (int i = 0; i < Mtd.EnrollCount; i++) reader.PlaceFinger("finger of level-3"); });
             Assert.Equal(new[] { "当前指纹已登记,用户编号[level-3],指纹编号[" + fpid + "]" }, shown);
-            Assert.Equal(1, new B_User().GetUserFingers("level-3").Rows.Count);
+            // A finger stored before the reader connected is found too.
+            register.PerformClick();
+            shown = Ui.Run(() => { for (int i = 0; i < Mtd.EnrollCount; i++) reader.PlaceFinger("earlier finger of level-3"); });
+            Assert.Equal(new[] { "当前指纹已登记,用户编号[level-3],指纹编号[" + earlier + "]" }, shown);
+            Assert.Equal(2, new B_User().GetUserFingers("level-3").Rows.Count);
             frm.Close();
         }
     }

@@ -205,7 +205,7 @@ namespace UserAuthority.BLL
                 List<UserAuthority.Model.AuthModel> aml = new List<Model.AuthModel>();
                 Mtd m = new Mtd();
                 D_Login dlg = new D_Login();
-                SqlDataReader sdr = dlg.GetLoginInfo(UserNo);
+                using (SqlDataReader sdr = dlg.GetLoginInfo(UserNo))
                 if (sdr.Read())
                 {
                     if (sdr["Password"].ToString() != m.MD5(UserPwd))

@@ -18,8 +18,8 @@ namespace UserAuthority.BLL
              bool isLogin= false;
              Mtd m = new Mtd();
 
-                SqlDataReader sdr = dlg.GetLoginInfo(sUser);
-
+                // The reader, and with it its connection, is closed on leaving, also when a check throws.
+                using (SqlDataReader sdr = dlg.GetLoginInfo(sUser))
                 if (sdr.Read())
                 {
                     if (sdr["Password"].ToString() != m.MD5(sPwd) && !isFingerChk)

@@ -655,9 +655,8 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
             {
                 D_Management dm = new D_Management();
                 DataTable dt = dm.GetGroupAuthDefault();//默认已经勾选的菜单
-                // When no default permissions exist, the menu keeps the enabled states it already
-                // had.
-                if (mRoot == null || dt == null || dt.Rows.Count < 1)
+                // When no default permissions exist, every permission-gated item is disabled.
+                if (mRoot == null)
                 {
                     return;
                 }
@@ -708,7 +707,8 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
                     frmLogin = new UserAuthority.FormsStyle2.frm_LoginFinger(username);
                 else
                     frmLogin = new FormsStyle2.frm_LoginComboBox(username);
-                frmLogin.ShowDialog();
+                // Disposed once closed; its DialogResult stays readable.
+                using (frmLogin) frmLogin.ShowDialog();
                 if (frmLogin.DialogResult == System.Windows.Forms.DialogResult.OK)
                 {
                     // Permissions are applied before the 'sa' reset so that visibility of

@@ -387,7 +387,7 @@ namespace UserAuthority.DAL
             try
             {
                 StringBuilder strSql = new StringBuilder();
-                strSql.AppendLine("select MenuNo,AuthNo,AuthType from t_SYS_MenuAuthority");
+                strSql.AppendLine("select MenuNo,AuthNo,AuthType,ParentAuthNo,AllRoleDefaultHave from t_SYS_MenuAuthority");
                 pDtMenuAuth = new DB().ExecuteDataTable(strSql.ToString());
             }
             catch

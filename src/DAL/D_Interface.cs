@@ -473,7 +473,7 @@ where UserGroupNo in (
         left join t_SYS_UserGroup t2
         on t1.UserGroupNo = t2.UserGroupNo
         where t1.UserName='{0}' and t2.IsValid=1
-) and MenuNo='{1}' and AuthNo='{2}' and MenuNo = (
+) and MenuNo='{1}' and AuthNo='{2}' and MenuNo in (
 select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo in (
 	select t1.UserGroupNo from t_SYS_UserGroupMapping t1
         left join t_SYS_UserGroup t2
@@ -615,7 +615,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo in (
                 D_Management d = new D_Management();
                 DataTable _dt = d.GetGroupAuthDefault();
                 //**********2013/05/02 检索操作员权限 End ***********
-                if (mRoot == null || _dt == null || _dt.Rows.Count < 1)
+                if (mRoot == null)
                 {
                     return;
                 }
@@ -640,7 +640,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo in (
             try
             {
                 FormsStyle2.frm_LoginFinger loginform = new UserAuthority.FormsStyle2.frm_LoginFinger();
-                loginform.ShowDialog();
+                using (loginform) loginform.ShowDialog();
                 if (loginform.DialogResult == System.Windows.Forms.DialogResult.OK)
                 {
                     SetAuthorityWPFMenu();

@@ -106,9 +106,9 @@ select [MenuNo]
                     return "M" + (int.Parse(dt.Rows[0]["MenuNo"].ToString().Trim().Substring(1)) + 1).ToString("000");
                 }
                 // Reads the last three characters of the largest MenuNo and adds one, so "M041"
-                // gives "M042". On an empty table MAX is NULL and the ToString call on the result
-                // fails instead of returning M001.
-                return db.ExecuteScalar("select 'M'+RIGHT('000'+ CAST(CAST(RIGHT(CAST(MAX(MenuNo) AS varchar),3) AS int)+1 AS varchar),3) from t_SYS_Menu").ToString();
+                // gives "M042". On an empty table MAX is NULL, and numbering starts at M001.
+                object maxNo = db.ExecuteScalar("select 'M'+RIGHT('000'+ CAST(CAST(RIGHT(CAST(MAX(MenuNo) AS varchar),3) AS int)+1 AS varchar),3) from t_SYS_Menu");
+                return maxNo == null || maxNo == DBNull.Value ? "M001" : maxNo.ToString();
             }
             catch
             {

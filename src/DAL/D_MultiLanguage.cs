@@ -65,18 +65,10 @@ namespace UserAuthority.DAL
 
                 //保存映射XML文件
                 string filePath = path1;
-                //存在则删除
-                if (File.Exists(filePath))
-                {
-                    // The old file is deleted before the new document is built. If building or
-                    // saving fails, the mapping file is gone.
-                    File.Delete(filePath);
-                }
 
-                string directoryName = Path.GetDirectoryName(filePath);
+                // A bare file name resolves to the current directory.
+                string directoryName = Path.GetDirectoryName(Path.GetFullPath(filePath));
 
-                // When path1 has no directory part, GetDirectoryName returns an empty string and
-                // Directory.CreateDirectory throws.
                 if (!Directory.Exists(directoryName))
                 {
                     Directory.CreateDirectory(directoryName);
@@ -133,21 +125,21 @@ namespace UserAuthority.DAL
                         root.AppendChild(weighingTypeNode);
                     });
 
+                    //存在则删除
+                    // The old file is deleted only once the new document is built, so a failure
+                    // while building it leaves the old mapping file in place.
+                    if (File.Exists(filePath))
+                    {
+                        File.Delete(filePath);
+                    }
                     xmlDoc.Save(filePath);
                 }
 
 
                 //保存字库XML文件
                 filePath = path2;
-                //存在则删除
-                if (File.Exists(filePath))
-                {
-                    // This step is independent of the mapping file, so a failure from here on
-                    // leaves the new mapping file written but the word-bank file deleted.
-                    File.Delete(filePath);
-                }
 
-                directoryName = Path.GetDirectoryName(filePath);
+                directoryName = Path.GetDirectoryName(Path.GetFullPath(filePath));
 
                 if (!Directory.Exists(directoryName))
                 {
@@ -168,7 +160,8 @@ namespace UserAuthority.DAL
 
                     // Rows are sorted by WordCode before grouping, and each group becomes one
                     // WordCode element holding one Language element per row. The ToString call
-                    // after Field<string> throws if a WordCode is null.
+                    // after Field<string> throws if a WordCode is null, before the old word-bank
+                    // file is touched.
                     var data = from r in pDtWordBank.AsEnumerable().OrderBy(r => r.Field<string>("WordCode"))
                                group r by r.Field<string>("WordCode") into m
                                select m;
@@ -193,6 +186,13 @@ namespace UserAuthority.DAL
 
                     });
 
+                    //存在则删除
+                    // This step is independent of the mapping file, so a failure here leaves the
+                    // new mapping file written and the old word-bank file in place.
+                    if (File.Exists(filePath))
+                    {
+                        File.Delete(filePath);
+                    }
                     xmlDoc.Save(filePath);
                 }
             }

@@ -201,8 +201,8 @@ namespace UserAuthority.FormsStyle2
                             // The cache entry is keyed by the FingerFPID that AddUserFinger
                             // returned, so later identification returns the same id the database
                             // holds. Success is reported only when both the database add and the
-                            // cache add return true.
-                            bool resultFPCache = AddRegTemplateStrToFPCacheDB(fpcHandle, FingerFPID, sTmp);
+                            // cache add return true; a failed database add leaves the cache alone.
+                            bool resultFPCache = resultDB && AddRegTemplateStrToFPCacheDB(fpcHandle, FingerFPID, sTmp);
                             if (resultDB && resultFPCache)
                             {
                                 this.txtNotes.Text = "";
@@ -377,9 +377,11 @@ namespace UserAuthority.FormsStyle2
             bool result = false;
             try
             {
-                // Empty the cache first so a reconnect does not add the same FPIDs twice. Adding
-                // stops at the first failure. An empty dictionary returns false.
+                // Start from a fresh cache so a reconnect does not add the same FPIDs twice; the
+                // freed handle is replaced by a new one. Adding stops at the first failure. An
+                // empty dictionary returns false.
                 axZKFPEngX1.FreeFPCacheDB(fpcHandle);
+                fpcHandle = axZKFPEngX1.CreateFPCacheDB();
                 foreach (int iKey in dicFingerTemp.Keys)
                 {
                     result = AddRegTemplateToFPCacheDB(fpcHandle, iKey, dicFingerTemp[iKey]);

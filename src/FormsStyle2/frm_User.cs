@@ -280,15 +280,15 @@ namespace UserAuthority.FormsStyle2
                         return;
                     }
 
-                    // A right-click inside an existing selection leaves that selection alone.
-                    if (!this.dgvUser.Rows[e.RowIndex].Selected)
+                    // The menu acts on one row, so a right-click inside a selection of several rows
+                    // narrows it to the clicked row; a single selected row stays as it is.
+                    if (!this.dgvUser.Rows[e.RowIndex].Selected || this.dgvUser.SelectedRows.Count > 1)
                     {
                         this.dgvUser.ClearSelection();
                         this.dgvUser.Rows[e.RowIndex].Selected = true;
                     }
 
-                    // The current cell is moved only for a single selected row, so an earlier
-                    // multi-row selection is kept.
+                    // The current cell follows the single selected row.
                     if (this.dgvUser.SelectedRows.Count == 1)
                     {
                         this.dgvUser.CurrentCell = this.dgvUser.Rows[e.RowIndex].Cells[e.ColumnIndex];

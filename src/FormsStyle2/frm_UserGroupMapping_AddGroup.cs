@@ -81,14 +81,14 @@ namespace UserAuthority.FormsStyle2
         }
 
         /// <summary>
-        /// Reads the selected row, not e.RowIndex. With whole-row selection this is the row that
-        /// was double-clicked.
+        /// Reads the selected row. With whole-row selection this is the row that was
+        /// double-clicked; a double-click on the header (row index -1) chooses nothing.
         /// </summary>
         private void dgvGroup_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
         {
             try
             {
-                if (this.dgvGroup.SelectedRows.Count < 1)
+                if (e.RowIndex < 0 || this.dgvGroup.SelectedRows.Count < 1)
                 {
                     return;
                 }

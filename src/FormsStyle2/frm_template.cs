@@ -106,8 +106,11 @@ namespace UserAuthority.FormsStyle2
 
             foreach (Control control in ctl.Controls)
             {
+                // The recursive call comes first, so the converted text below is not overwritten
+                // by its plain one.
+                ChgLang(control, dt);
                 // The type must match exactly, so subclasses of Label or Button are not translated
-                // here. Their own Text is still set by the recursive call below.
+                // here. Their own Text is still set by the recursive call above.
                 if (control.GetType() == typeof(Label))
                 {
                     controlName = ((Label)control).Name;
@@ -147,7 +150,6 @@ namespace UserAuthority.FormsStyle2
                         }
                     }
                 }
-                ChgLang(control, dt);
             }
         }
 
@@ -162,10 +164,9 @@ namespace UserAuthority.FormsStyle2
                 {
                     case "ContextMenuStrip":
                         ContextMenuStrip contextMenuStrip = (ContextMenuStrip)FieldInfos[i].GetValue(this);
-                        // Every top-level item must be a ToolStripMenuItem. Any other item type
-                        // throws, and the catch in SetLanguage shows the message. Drop-down
-                        // sub-items are not translated.
-                        foreach (ToolStripMenuItem item in contextMenuStrip.Items)
+                        // Every top-level item is translated by its name, separators included.
+                        // Drop-down sub-items are not translated.
+                        foreach (ToolStripItem item in contextMenuStrip.Items)
                         {
                             DataRow[] ary2 = dt.Select("ControlName='" + item.Name + "'");
                             if (ary2.Length > 0)
@@ -231,16 +232,16 @@ namespace UserAuthority.FormsStyle2
                 }
                 if (status == "add")
                 {
-                    // The limit is checked before stepping, so the size can pass it by one. With
-                    // MaxSize 25, a size of 25 becomes 26. Likewise 12 becomes 11 when shrinking.
-                    if (FontSize <= Maxsz)
+                    // The size steps only while it is below the limit, so it stops at MaxSize, and
+                    // likewise at MinSize when shrinking.
+                    if (FontSize < Maxsz)
                     {
                         FontSize = FontSize + 1;
                     }
                 }
                 else
                 {
-                    if (FontSize >= Minsz)
+                    if (FontSize > Minsz)
                     {
                         FontSize = FontSize - 1;
                     }
@@ -310,10 +311,9 @@ namespace UserAuthority.FormsStyle2
                     {
                         var ccc = item.Controls.Count;
                         FontSizeChange(item);
-                        // Only the font name and size carry over. Bold or italic styles are
-                        // replaced with the regular style. Children are resized first, and each
-                        // nested call reads the file again.
-                        item.Font = new Font(item.Font.Name, sz);
+                        // The font name and style carry over with the new size. Children are
+                        // resized first, and each nested call reads the file again.
+                        item.Font = new Font(item.Font.Name, sz, item.Font.Style);
                     }
                 }
             }

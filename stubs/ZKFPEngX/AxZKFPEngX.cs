@@ -90,9 +90,10 @@ namespace AxZKFPEngXControl
             return nextCacheHandle++;
         }
 
+        /// <summary>Releases the cache; its handle is no longer valid.</summary>
         public void FreeFPCacheDB(int fpcHandle)
         {
-            if (caches.ContainsKey(fpcHandle)) caches[fpcHandle].Clear();
+            caches.Remove(fpcHandle);
         }
 
         /// <summary>Decodes a template string into its binary form.</summary>
