@@ -137,8 +137,8 @@ namespace UserAuthority.BLL
                     else
                     {
                         string[] strArray = str.Split('|');
-                        sUser = strArray[0].ToString();
-                        sPwd = Mtd.Decrypt("KEY_PLACEHOLDER", strArray[1].ToString());
+                        sUser = strArray[0];
+                        sPwd = Mtd.Decrypt("KEY_PLACEHOLDER", strArray[1]);
                     }
                 }
                 catch

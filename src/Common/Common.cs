@@ -93,8 +93,6 @@ namespace UserAuthority.Common
 
         private static Log _instance = new Log();
         #region WriteLog
-
-        #region WriteLog
         private void WriteLog(string LogStr, LogType logType)
         {
             try
@@ -173,7 +171,6 @@ namespace UserAuthority.Common
             }
         }
         #endregion WriteLog
-        #endregion WriteLog
 
         #region WriteErrorLog
        /// <summary>
@@ -199,7 +196,7 @@ namespace UserAuthority.Common
                 sbLog.AppendFormat("{0} Ect：{1}", strCurTime, logType);
                 sbLog.AppendLine();
 
-                sbLog.AppendFormat("{0} {1}", strCurTime, ex.Message.ToString());
+                sbLog.AppendFormat("{0} {1}", strCurTime, ex.Message);
                 sbLog.AppendLine();
                 sbLog.AppendFormat("{0} {1}", strCurTime, ex.Source);
                 sbLog.AppendLine();
@@ -341,7 +338,7 @@ namespace UserAuthority.Common
         public string IniReadValue(string Section, string Key)
         {
             StringBuilder temp = new StringBuilder(255);
-            int i = GetPrivateProfileString(Section, Key, "", temp, 255, this.path);
+            GetPrivateProfileString(Section, Key, "", temp, 255, this.path);
             return temp.ToString();
         }
     }

@@ -139,7 +139,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
                     MenuItem menuItem = new MenuItem();
                     menuItem.Name = drv["MenuNo"].ToString();
                     menuItem.Header = drv["MenuText"].ToString();
-                    // The tag holds "MenuNo|WordCode". menu_Click splits it on '|'.
+                    // The tag holds "MenuNo|WordCode".
                     menuItem.Tag = drv["MenuNo"].ToString() + "|" + drv["WordCode"].ToString();
                     if (drv["IsDefaultDisplay"].ToString().Trim() == "1")
                     {
@@ -159,7 +159,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
                             menuItem.Visibility = System.Windows.Visibility.Collapsed;
                         }
                     }
-                    menuItem.IsEnabled = drv["IsDefaultEnable"].ToString().Trim() == "1" ? true : false;
+                    menuItem.IsEnabled = drv["IsDefaultEnable"].ToString().Trim() == "1";
                     // Top-level rows go straight onto the Menu. Any deeper row needs topMenu to be
                     // the parent item passed down by the recursive call.
                     if (inFatherId == "0")
@@ -253,8 +253,6 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
                 {
                     if (mi.Tag != null)
                     {
-                        string tagValue = mi.Tag.ToString();
-                        string[] strArray = tagValue.Split('|');
                         // Nothing is queried when no MenuClick callback is set. The callback gets
                         // the menu number and the permission tree for the current user group.
                         if (MenuClick != null)
@@ -398,10 +396,9 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
         {
             try
             {
-                MenuItem miRetval = null;
                 if (Mtd.mRootWPF == null)
                 {
-                    return miRetval;
+                    return null;
                 }
                 foreach (MenuItem mi in Mtd.mRootWPF.Items)
                 {
@@ -411,7 +408,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
                         return miCurrent;
                     }
                 }
-                return miRetval;
+                return null;
             }
             catch
             {
@@ -432,7 +429,6 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
                 {
                     return pMi;
                 }
-                MenuItem miNoFind = null;
                 foreach (MenuItem mi in pMi.Items)
                 {
                     MenuItem miCurrent = GetMenu2(pMenuNo, mi);
@@ -441,7 +437,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
                         return miCurrent;
                     }
                 }
-                return miNoFind;
+                return null;
             }
             catch
             {
@@ -577,10 +573,9 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
                 // collapsed, so those menus end up hidden even if a default group grants them.
                 _SetMenuAuthDefault(Mtd.mRootWPF);//设置菜单默认权限
                 SaLoginResetMenu();
-                if (UserAuthority.DAL.D_Api.FormAuthInit != null)
+                if (FormAuthInit != null)
                 {
-                    string[] parm = null;
-                    UserAuthority.DAL.D_Api.FormAuthInit(parm);
+                    FormAuthInit(null);
                 }
             }
             catch
@@ -629,7 +624,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
             // With NoAuthForceExit = "Y", the exit items (M031/MI0107) are always disabled and the
             // sign-in-again items (M032/MI0106) always enabled, whatever the granted permissions
             // say.
-            if (ConfigurationManager.AppSettings["NoAuthForceExit"] != null && ConfigurationManager.AppSettings["NoAuthForceExit"].ToString().Trim() == "Y")
+            if (ConfigurationManager.AppSettings["NoAuthForceExit"] != null && ConfigurationManager.AppSettings["NoAuthForceExit"].Trim() == "Y")
             {
                 if (mi.Name.Trim() == "M031" || mi.Name.Trim() == "MI0107")//退出
                 {
@@ -722,7 +717,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
                 else
                 {
                     isLogin = false;
-                    if (ConfigurationManager.AppSettings["NoAuthForceExit"] != null && ConfigurationManager.AppSettings["NoAuthForceExit"].ToString().Trim() == "Y")
+                    if (ConfigurationManager.AppSettings["NoAuthForceExit"] != null && ConfigurationManager.AppSettings["NoAuthForceExit"].Trim() == "Y")
                     {
                         // When sign-in is cancelled under NoAuthForceExit = "Y" and nobody is
                         // signed in yet, the process exits with code 0.

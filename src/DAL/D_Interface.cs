@@ -351,11 +351,9 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
         {
             try
             {
-                MenuItem mRet = null;
-
                 if (Mtd.mRootWPF == null)
                 {
-                    return mRet;
+                    return null;
                 }
 
                 foreach (MenuItem mi in Mtd.mRootWPF.Items)
@@ -367,7 +365,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
                     }
                 }
 
-                return mRet;
+                return null;
             
             }
             catch
@@ -392,8 +390,6 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
                     return pMi;
                 }
 
-                MenuItem mRet = null;
-
                 foreach (MenuItem mi in pMi.Items)
                 {
                     MenuItem m2 = GetMenu2(pMenuNo, mi);
@@ -403,7 +399,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
                     }
                 }
 
-                return mRet;
+                return null;
             }
             catch
             {
@@ -584,7 +580,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo in (
             //2014/12/09 add 因设置禁用常规管理和切换操作员菜单，进入系统后没有操作菜单，
             //导致需禁用的菜单禁用，需要开启的菜单无法登录，特殊处理，
             //需求为从此配置进入的人员，登录后，可操作全部菜单（实质为sa功能）
-            if ((ConfigurationManager.AppSettings["NoAuthForceExit"] != null) && ConfigurationManager.AppSettings["NoAuthForceExit"].ToString().Trim() == "Y")
+            if ((ConfigurationManager.AppSettings["NoAuthForceExit"] != null) && ConfigurationManager.AppSettings["NoAuthForceExit"].Trim() == "Y")
             {
                 if (mi.Name.Trim() == "M031")
                 {
@@ -653,7 +649,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo in (
                 else
                 {
                     #region---------------2014/12/09 add 进入操作员管理和切换操作员界面，登录后强制退出用户-----------------
-                    if ((ConfigurationManager.AppSettings["NoAuthForceExit"] != null) && ConfigurationManager.AppSettings["NoAuthForceExit"].ToString().Trim() == "Y")
+                    if ((ConfigurationManager.AppSettings["NoAuthForceExit"] != null) && ConfigurationManager.AppSettings["NoAuthForceExit"].Trim() == "Y")
                     {
                         if (UserAuthority.Common.Mtd.UserName.Trim() == "")
                         {

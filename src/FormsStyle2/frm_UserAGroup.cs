@@ -55,7 +55,7 @@ namespace UserAuthority.FormsStyle2
                     txtGroupName.Text = _UserGroupMdl.GroupName;
                     txtGroupNameText.Text = _UserGroupMdl.GroupNameText;
                     txtNotes.Text = _UserGroupMdl.Notes;
-                    chkIsValid.Checked = _UserGroupMdl.IsValid == 1 ? true : false;
+                    chkIsValid.Checked = _UserGroupMdl.IsValid == 1;
                 }
             }
             catch (Exception ex)

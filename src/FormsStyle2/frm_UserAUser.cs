@@ -53,7 +53,7 @@ namespace UserAuthority.FormsStyle2
                     //如果是编辑，则不回填密码，清空文本框
                     txtPassword.Text = "";
                     txtCardNo.Text = _UserMdl.CardNo;
-                    chkIsValid.Checked = _UserMdl.IsValid == 1 ? true : false;
+                    chkIsValid.Checked = _UserMdl.IsValid == 1;
                 }
             }
             catch (Exception ex)

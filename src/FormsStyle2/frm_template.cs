@@ -97,8 +97,7 @@ namespace UserAuthority.FormsStyle2
         /// </summary>
         private void ChgLang(Control ctl, DataTable dt)
         {
-            string controlName = string.Empty;
-            controlName = ctl.Name;
+            string controlName = ctl.Name;
 
             DataRow[] ary = dt.Select("ControlName='" + controlName + "'");
             // When several rows share a name, only the first one is used.
