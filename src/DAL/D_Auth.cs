@@ -168,7 +168,7 @@ insert into [t_SYS_UserGroupAuthority] (
                 if (isSuccess)
                 {
                     UserAuthority.Common.Mtd.IsAppStarted = false;
-                    D_Common dc = new D_Common();
+                    new D_Common();
                 }
                 return isSuccess;
             }
