@@ -402,7 +402,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
                 }
                 foreach (MenuItem mi in Mtd.mRootWPF.Items)
                 {
-                    MenuItem miCurrent = GetMenu2(pMenuNo, mi);
+                    MenuItem miCurrent = GetMenuRecursion(pMenuNo, mi);
                     if (miCurrent != null)
                     {
                         return miCurrent;
@@ -421,7 +421,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
         /// <param name="pMenuNo"></param>
         /// <param name="pMi"></param>
         /// <returns></returns>
-        private MenuItem GetMenu2(string pMenuNo, MenuItem pMi)
+        private MenuItem GetMenuRecursion(string pMenuNo, MenuItem pMi)
         {
             try
             {
@@ -431,7 +431,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
                 }
                 foreach (MenuItem mi in pMi.Items)
                 {
-                    MenuItem miCurrent = GetMenu2(pMenuNo, mi);
+                    MenuItem miCurrent = GetMenuRecursion(pMenuNo, mi);
                     if (miCurrent != null)
                     {
                         return miCurrent;

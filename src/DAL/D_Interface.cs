@@ -358,7 +358,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
 
                 foreach (MenuItem mi in Mtd.mRootWPF.Items)
                 {
-                    MenuItem m2 = GetMenu2(pMenuNo, mi);
+                    MenuItem m2 = GetMenuRecursion(pMenuNo, mi);
                     if (m2 != null)
                     {
                         return m2;
@@ -381,7 +381,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
         /// <param name="pMenuNo"></param>
         /// <param name="pMi"></param>
         /// <returns></returns>
-        private MenuItem GetMenu2(string pMenuNo, MenuItem pMi)
+        private MenuItem GetMenuRecursion(string pMenuNo, MenuItem pMi)
         {
             try
             {
@@ -392,7 +392,7 @@ select MenuNo from t_SYS_UserGroupAuthority where UserGroupNo != 'sa' and AuthNo
 
                 foreach (MenuItem mi in pMi.Items)
                 {
-                    MenuItem m2 = GetMenu2(pMenuNo, mi);
+                    MenuItem m2 = GetMenuRecursion(pMenuNo, mi);
                     if (m2 != null)
                     {
                         return m2;

@@ -38,12 +38,12 @@ namespace UserAuthority.DAL
         /// <summary>
         /// 保存XML文件
         /// </summary>
-        /// <param name="path1">映射文件</param>
-        /// <param name="path2">字库文件</param>
-        public void SaveXmlFile(string path1, string path2)
+        /// <param name="pMappingPath">映射文件</param>
+        /// <param name="pWordBankPath">字库文件</param>
+        public void SaveXmlFile(string pMappingPath, string pWordBankPath)
         {
             // Both tables are fully read before either file is written.
-            SaveDtToXmlControl(_GetMappingDt(), _GetWordBankDt(), path1, path2);
+            SaveDtToXmlControl(_GetMappingDt(), _GetWordBankDt(), pMappingPath, pWordBankPath);
         }
 
         /// <summary>
@@ -51,9 +51,9 @@ namespace UserAuthority.DAL
         /// </summary>
         /// <param name="pDtMapping"></param>
         /// <param name="pDtWordBank"></param>
-        /// <param name="path1"></param>
-        /// <param name="path2"></param>
-        public void SaveDtToXmlControl(DataTable pDtMapping, DataTable pDtWordBank, string path1, string path2)
+        /// <param name="pMappingPath"></param>
+        /// <param name="pWordBankPath"></param>
+        public void SaveDtToXmlControl(DataTable pDtMapping, DataTable pDtWordBank, string pMappingPath, string pWordBankPath)
         {
             try
             {
@@ -64,7 +64,7 @@ namespace UserAuthority.DAL
                     return;
 
                 //保存映射XML文件
-                string filePath = path1;
+                string filePath = pMappingPath;
 
                 // A bare file name resolves to the current directory.
                 string directoryName = Path.GetDirectoryName(Path.GetFullPath(filePath));
@@ -137,7 +137,7 @@ namespace UserAuthority.DAL
 
 
                 //保存字库XML文件
-                filePath = path2;
+                filePath = pWordBankPath;
 
                 directoryName = Path.GetDirectoryName(Path.GetFullPath(filePath));
 

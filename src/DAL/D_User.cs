@@ -13,7 +13,7 @@ namespace UserAuthority.DAL
     {
         UserAuthority.dbHelper.DB db = new UserAuthority.dbHelper.DB();
 
-        private static SqlParameter _P(string name, object value)
+        private static SqlParameter _Parameter(string name, object value)
         {
             return new SqlParameter(name, value ?? DBNull.Value);
         }
@@ -44,7 +44,7 @@ namespace UserAuthority.DAL
             {
                 StringBuilder sb = new StringBuilder();
                 sb.Append("select count(*) from t_SYS_User where UserName=@UserName");
-                return Convert.ToInt32(db.ExecuteScalar(sb.ToString(), _P("@UserName", userName))) > 0;
+                return Convert.ToInt32(db.ExecuteScalar(sb.ToString(), _Parameter("@UserName", userName))) > 0;
             }
             catch
             {
@@ -60,8 +60,8 @@ namespace UserAuthority.DAL
                 sb.AppendLine(@"
  insert into t_SYS_User (UserNo,UserName,Password,UserNickName,Notes,CreateTime,UpdateTime,IsValid,CardNo)
  values (@UserNo,@UserName,@Password,@UserNickName,@Notes,getdate(),getdate(),@IsValid,@CardNo)");
-                return db.ExecuteNonQuery(sb.ToString(), _P("@UserNo", um.UserNo), _P("@UserName", um.UserName), _P("@Password", um.Password),
-                    _P("@UserNickName", um.UserNickName), _P("@Notes", um.Notes), _P("@IsValid", um.IsValid), _P("@CardNo", um.CardNo)) > 0;
+                return db.ExecuteNonQuery(sb.ToString(), _Parameter("@UserNo", um.UserNo), _Parameter("@UserName", um.UserName), _Parameter("@Password", um.Password),
+                    _Parameter("@UserNickName", um.UserNickName), _Parameter("@Notes", um.Notes), _Parameter("@IsValid", um.IsValid), _Parameter("@CardNo", um.CardNo)) > 0;
             }
             catch
             {
@@ -83,8 +83,8 @@ namespace UserAuthority.DAL
                     sb.Append(",Password=@Password");
                 }
                 sb.Append(" where UserName=@UserName");
-                return db.ExecuteNonQuery(sb.ToString(), _P("@UserNickName", um.UserNickName), _P("@Notes", um.Notes), _P("@IsValid", um.IsValid),
-                    _P("@CardNo", um.CardNo), _P("@Password", um.Password), _P("@UserName", um.UserName)) > 0;
+                return db.ExecuteNonQuery(sb.ToString(), _Parameter("@UserNickName", um.UserNickName), _Parameter("@Notes", um.Notes), _Parameter("@IsValid", um.IsValid),
+                    _Parameter("@CardNo", um.CardNo), _Parameter("@Password", um.Password), _Parameter("@UserName", um.UserName)) > 0;
             }
             catch
             {
@@ -101,10 +101,10 @@ namespace UserAuthority.DAL
             {
                 StringBuilder sb = new StringBuilder();
                 sb.Append("delete from t_SYS_User where UserName=@UserName");
-                int count = db.ExecuteNonQuery(sb.ToString(), _P("@UserName", userName));
+                int count = db.ExecuteNonQuery(sb.ToString(), _Parameter("@UserName", userName));
                 sb.Clear();
                 sb.Append("delete from t_SYS_UserGroupMapping where UserName=@UserName");
-                db.ExecuteNonQuery(sb.ToString(), _P("@UserName", userName));
+                db.ExecuteNonQuery(sb.ToString(), _Parameter("@UserName", userName));
                 return count > 0;
             }
             catch
@@ -119,7 +119,7 @@ namespace UserAuthority.DAL
             {
                 StringBuilder sb = new StringBuilder();
                 sb.Append("update t_SYS_User set Password=@Password,UpdateTime=getdate() where UserName=@UserName");
-                return db.ExecuteNonQuery(sb.ToString(), _P("@Password", passwordHash), _P("@UserName", userName)) > 0;
+                return db.ExecuteNonQuery(sb.ToString(), _Parameter("@Password", passwordHash), _Parameter("@UserName", userName)) > 0;
             }
             catch
             {
@@ -133,7 +133,7 @@ namespace UserAuthority.DAL
             {
                 StringBuilder sb = new StringBuilder();
                 sb.Append("select count(*) from t_SYS_UserGroup where UserGroupNo=@UserGroupNo");
-                return Convert.ToInt32(db.ExecuteScalar(sb.ToString(), _P("@UserGroupNo", groupNo))) > 0;
+                return Convert.ToInt32(db.ExecuteScalar(sb.ToString(), _Parameter("@UserGroupNo", groupNo))) > 0;
             }
             catch
             {
@@ -149,8 +149,8 @@ namespace UserAuthority.DAL
                 sb.AppendLine(@"
  insert into t_SYS_UserGroup (UserGroupNo,UserGroupName,UserGroupNameText,Notes,CreateTime,UpdateTime,IsValid,IsDefault)
  values (@UserGroupNo,@UserGroupName,@UserGroupNameText,@Notes,getdate(),getdate(),@IsValid,0)");
-                return db.ExecuteNonQuery(sb.ToString(), _P("@UserGroupNo", ugm.GroupNo), _P("@UserGroupName", ugm.GroupName),
-                    _P("@UserGroupNameText", ugm.GroupNameText), _P("@Notes", ugm.Notes), _P("@IsValid", ugm.IsValid)) > 0;
+                return db.ExecuteNonQuery(sb.ToString(), _Parameter("@UserGroupNo", ugm.GroupNo), _Parameter("@UserGroupName", ugm.GroupName),
+                    _Parameter("@UserGroupNameText", ugm.GroupNameText), _Parameter("@Notes", ugm.Notes), _Parameter("@IsValid", ugm.IsValid)) > 0;
             }
             catch
             {
@@ -166,8 +166,8 @@ namespace UserAuthority.DAL
                 sb.AppendLine(@"
  update t_SYS_UserGroup set UserGroupName=@UserGroupName,UserGroupNameText=@UserGroupNameText,Notes=@Notes,IsValid=@IsValid,UpdateTime=getdate()
  where UserGroupNo=@UserGroupNo");
-                return db.ExecuteNonQuery(sb.ToString(), _P("@UserGroupName", ugm.GroupName), _P("@UserGroupNameText", ugm.GroupNameText),
-                    _P("@Notes", ugm.Notes), _P("@IsValid", ugm.IsValid), _P("@UserGroupNo", ugm.GroupNo)) > 0;
+                return db.ExecuteNonQuery(sb.ToString(), _Parameter("@UserGroupName", ugm.GroupName), _Parameter("@UserGroupNameText", ugm.GroupNameText),
+                    _Parameter("@Notes", ugm.Notes), _Parameter("@IsValid", ugm.IsValid), _Parameter("@UserGroupNo", ugm.GroupNo)) > 0;
             }
             catch
             {
@@ -205,7 +205,7 @@ namespace UserAuthority.DAL
  left join t_SYS_User t2 on t1.UserNo=t2.UserNo
  where @UserNo='' or t1.UserNo=@UserNo
  order by t1.FingerFPID");
-                return db.ExecuteDataTable(sb.ToString(), _P("@UserNo", userNo ?? ""));
+                return db.ExecuteDataTable(sb.ToString(), _Parameter("@UserNo", userNo ?? ""));
             }
             catch
             {
@@ -228,8 +228,8 @@ namespace UserAuthority.DAL
                 sb.AppendLine(@"
  insert into t_SYS_UserFinger (UserNo,FingerFPID,FingerTemplate,Notes,CreateTime)
  values (@UserNo,@FingerFPID,@FingerTemplate,@Notes,getdate())");
-                return db.ExecuteNonQuery(sb.ToString(), _P("@UserNo", uf.UserNo), _P("@FingerFPID", FingerFPID),
-                    _P("@FingerTemplate", uf.FingerTemplate), _P("@Notes", uf.Notes)) > 0;
+                return db.ExecuteNonQuery(sb.ToString(), _Parameter("@UserNo", uf.UserNo), _Parameter("@FingerFPID", FingerFPID),
+                    _Parameter("@FingerTemplate", uf.FingerTemplate), _Parameter("@Notes", uf.Notes)) > 0;
             }
             catch
             {
@@ -243,7 +243,7 @@ namespace UserAuthority.DAL
             {
                 StringBuilder sb = new StringBuilder();
                 sb.Append("select UserNo from t_SYS_UserFinger where FingerFPID=@FingerFPID");
-                object userNo = db.ExecuteScalar(sb.ToString(), _P("@FingerFPID", fpid));
+                object userNo = db.ExecuteScalar(sb.ToString(), _Parameter("@FingerFPID", fpid));
                 return userNo == null ? "" : userNo.ToString();
             }
             catch

@@ -69,7 +69,7 @@ namespace UserAuthority.FormsStyle2
                 if (dtLang != null && dtLang.Rows.Count > 0)
                 {
                     ChgLang(this, dtLang);
-                    ChgLang2(dtLang);
+                    ChgLangStrips(dtLang);
                 }
             }
             catch (Exception ex)
@@ -152,7 +152,7 @@ namespace UserAuthority.FormsStyle2
             }
         }
 
-        private void ChgLang2(DataTable dt)
+        private void ChgLangStrips(DataTable dt)
         {
             // Only context menus and status strips held in fields are translated here, since they
             // are not in Controls.
